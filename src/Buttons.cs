@@ -213,9 +213,9 @@ public class Buttons : MonoBehaviour
         else if (gameController.currentGameMode == 1)
         {
             gameController.currentGameMode = 0;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();
             gameController.assignPrefs();
@@ -231,9 +231,9 @@ public class Buttons : MonoBehaviour
         {
             gameController.currentGameMode = 1;
 
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
 
             pg_and_gc_controller.setCurrentTable();
 
@@ -254,9 +254,9 @@ public class Buttons : MonoBehaviour
         {
             gameController.currentGameMode = 1;
 
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
 
             pg_and_gc_controller.setCurrentTable();
 
@@ -272,9 +272,9 @@ public class Buttons : MonoBehaviour
         else if (gameController.currentGameMode == 1)
         {
             gameController.currentGameMode = 2;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
 
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();

@@ -610,7 +610,8 @@ public class GameController : MonoBehaviour
         currentYpos += deltaCurrentYpos;
         LeftSpawnPos = new Vector3(LeftSpawnPos.x, currentYpos, LeftSpawnPos.z);
         RightSpawnPos = new Vector3(RightSpawnPos.x, currentYpos, RightSpawnPos.z);
-        StartCoroutine(ChangeCameraPos());
+        StopCoroutine("ChangeCameraPos");
+        StartCoroutine("ChangeCameraPos");
     }
 
     public IEnumerator ChangeCameraPos() {

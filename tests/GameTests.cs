@@ -138,6 +138,18 @@ public class GameTests
         Program.Command("tap");
         Assert.Equal(released, first.transform.position.x);
         Assert.Equal("OriginalNote2", Playing());
+
+        // a tap within a second of the last eases the camera up from where it stands, as a lone tap does
+        float[] rise = new float[2];
+        for (int tap = 0; tap < 2; tap++)
+        {
+            float height = Camera.main.transform.position.y;
+            Engine.Tap();
+            Engine.Frame();
+            Engine.Frame();
+            rise[tap] = Camera.main.transform.position.y - height;
+        }
+        Assert.Equal(rise[0], rise[1], 5);
     }
 
     [Fact]
@@ -181,6 +193,16 @@ public class GameTests
         Program.Command("left");
         Assert.Equal("ORIGINAL", TextOf("GameModeName"));
         Assert.Equal(new[] { "OriginalBoard(Clone)", "OriginalCylinder(Clone)", "OriginalParticles(Clone)" }, Parts());
+
+        // two quick presses leave one background lerp running, a step a frame
+        Buttons buttons = Game.GetComponent<Buttons>();
+        buttons.changeGameModeRightButton();
+        Engine.Frame();
+        buttons.changeGameModeLeftButton();
+        Color background = Camera.main.backgroundColor;
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Equal(Color.Lerp(background, Game.RandomColorForLerp, 1 / 60f), Camera.main.backgroundColor);
         Assert.Contains("leaderboard balance_original", Output(() => Program.Command("start")));
     }
 
