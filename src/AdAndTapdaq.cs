@@ -81,7 +81,7 @@ public class AdAndTapdaq : MonoBehaviour
         {
             var UI = GameObject.FindGameObjectWithTag("UI");
             Transform child2 = UI.transform.GetChild(2);
-            if (((Component)child2).gameObject.activeInHierarchy)
+            if (child2.gameObject.activeInHierarchy)
             {
                 //close shop, back to main menu
                 buttons.closeShop();

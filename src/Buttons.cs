@@ -60,9 +60,9 @@ public class Buttons : MonoBehaviour
 
         var UI = GameObject.FindGameObjectWithTag("UI");
         Transform child0 = UI.transform.GetChild(0);//mainMenuPanel
-        ((Component)child0).gameObject.SetActive(false);
+        child0.gameObject.SetActive(false);
         Transform child = UI.transform.GetChild(1);//playingPanel
-        ((Component)child).gameObject.SetActive(true);
+        child.gameObject.SetActive(true);
 
         gameController.SpawnBlock();
         TouchController tc = gameObject.GetComponent<TouchController>();
@@ -84,9 +84,9 @@ public class Buttons : MonoBehaviour
 
 
         Transform child0 = UI.transform.GetChild(0);//mainMenuPanel
-        ((Component)child0).gameObject.SetActive(false);
+        child0.gameObject.SetActive(false);
         Transform child = UI.transform.GetChild(2);//shopPanel
-        ((Component)child).gameObject.SetActive(true);
+        child.gameObject.SetActive(true);
 
         gameController.updateShopButtons();
 
@@ -105,9 +105,9 @@ public class Buttons : MonoBehaviour
         gameController.updateShopButtons();
         var UI = GameObject.FindGameObjectWithTag("UI");
         Transform child2 = UI.transform.GetChild(2);//        shopPanel
-        ((Component)child2).gameObject.SetActive(false);
+        child2.gameObject.SetActive(false);
         Transform child = UI.transform.GetChild(0);//                mainMenuPanel
-        ((Component)child).gameObject.SetActive(true);
+        child.gameObject.SetActive(true);
     }
 
     public void itemButton1()
@@ -147,7 +147,7 @@ public class Buttons : MonoBehaviour
             Transform child1 = EventSystem.current.currentSelectedGameObject.transform.GetChild(1);//paid
             Transform child2 = EventSystem.current.currentSelectedGameObject.transform.GetChild(2);//selected
 
-            if (((Component)child).gameObject.activeInHierarchy)
+            if (child.gameObject.activeInHierarchy)
             {
                 if (gameController.coins >= 50)
                 {
@@ -165,8 +165,8 @@ public class Buttons : MonoBehaviour
 
                     gameController.saveOpenedSong(name);
 
-                    ((Component)child).gameObject.SetActive(false);
-                    ((Component)child1).gameObject.SetActive(true);
+                    child.gameObject.SetActive(false);
+                    child1.gameObject.SetActive(true);
 
                     if (gameController.openedSongs.Count <= 2)
                     {
@@ -178,19 +178,19 @@ public class Buttons : MonoBehaviour
                     }
                 }
             }
-            else if (((Component)child1).gameObject.activeInHierarchy)
+            else if (child1.gameObject.activeInHierarchy)
             {
                 SPlayerPrefs.SetString("song", name);
                 gameController.song = SPlayerPrefs.GetString("song");
 
                 gameController.saveOpenedSong(name);
 
-                ((Component)child1).gameObject.SetActive(false);
-                ((Component)child2).gameObject.SetActive(true);
+                child1.gameObject.SetActive(false);
+                child2.gameObject.SetActive(true);
                 closeShop();
                 gameController.playEnterMusic();
             }
-            else if (((Component)child2).gameObject.activeInHierarchy)
+            else if (child2.gameObject.activeInHierarchy)
             {
                 closeShop();
                 gameController.playEnterMusic();

@@ -577,7 +577,7 @@ public class GameController : MonoBehaviour
         }
         if (isLeft)
         {
-            newBlock = (GameObject)Instantiate(Block, LeftSpawnPos, Quaternion.identity);
+            newBlock = Instantiate(Block, LeftSpawnPos, Quaternion.identity);
             newBlock.transform.parent = AllBlocks.transform;
             generateBlockRandomColor();
             if (currentGameMode == 2) {
@@ -590,7 +590,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            newBlock = (GameObject)Instantiate(Block, RightSpawnPos, Quaternion.identity);
+            newBlock = Instantiate(Block, RightSpawnPos, Quaternion.identity);
             newBlock.transform.parent = AllBlocks.transform;
             generateBlockRandomColor();
             if (currentGameMode == 2) {
@@ -653,7 +653,7 @@ public class GameController : MonoBehaviour
         Vector3 newPositionLeft = new Vector3(lastBlockLeft.transform.position.x, lastBlockLeft.transform.position.y + deltaBoardBlockYPos, lastBlockLeft.transform.position.z);
         lastBlockLeft.transform.localEulerAngles = new Vector3(0, 0, 0);
         
-        GameObject nBlockRBleft = (GameObject)Instantiate(BoardBlock, newPositionLeft, Quaternion.identity);
+        GameObject nBlockRBleft = Instantiate(BoardBlock, newPositionLeft, Quaternion.identity);
         nBlockRBleft.transform.parent = lastBlockLeft.transform.parent;
 
         nBlockRBleft.transform.localEulerAngles = new Vector3 (0, 0, lastBlockLeft.transform.localEulerAngles.z);
@@ -668,7 +668,7 @@ public class GameController : MonoBehaviour
         Vector3 newPositionRight = new Vector3(lastBlockRight.transform.position.x, lastBlockRight.transform.position.y + deltaBoardBlockYPos, lastBlockRight.transform.position.z);
         lastBlockRight.transform.localEulerAngles = new Vector3(0, 0, 0);
 
-        GameObject nBlockRBRight = (GameObject)Instantiate(BoardBlock, newPositionRight, Quaternion.identity);
+        GameObject nBlockRBRight = Instantiate(BoardBlock, newPositionRight, Quaternion.identity);
         nBlockRBRight.transform.parent = lastBlockRight.transform.parent;
 
         nBlockRBRight.transform.localEulerAngles = new Vector3 (0, 0, lastBlockRight.transform.localEulerAngles.z);
