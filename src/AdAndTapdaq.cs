@@ -80,8 +80,8 @@ public class AdAndTapdaq : MonoBehaviour
         if (Input.GetKeyUp(KeyCode.Escape))
         {
             var UI = GameObject.FindGameObjectWithTag("UI");
-            Transform child2 = UI.transform.GetChild(2);
-            if (child2.gameObject.activeInHierarchy)
+            Transform shopPanel = UI.transform.GetChild(2);
+            if (shopPanel.gameObject.activeInHierarchy)
             {
                 //close shop, back to main menu
                 buttons.closeShop();

@@ -59,10 +59,10 @@ public class Buttons : MonoBehaviour
         gameController.isGameOn = true;
 
         var UI = GameObject.FindGameObjectWithTag("UI");
-        Transform child0 = UI.transform.GetChild(0);//mainMenuPanel
-        child0.gameObject.SetActive(false);
-        Transform child = UI.transform.GetChild(1);//playingPanel
-        child.gameObject.SetActive(true);
+        Transform mainMenuPanel = UI.transform.GetChild(0);
+        mainMenuPanel.gameObject.SetActive(false);
+        Transform playingPanel = UI.transform.GetChild(1);
+        playingPanel.gameObject.SetActive(true);
 
         gameController.SpawnBlock();
         TouchController tc = gameObject.GetComponent<TouchController>();
@@ -83,10 +83,10 @@ public class Buttons : MonoBehaviour
         var UI = GameObject.FindGameObjectWithTag("UI");
 
 
-        Transform child0 = UI.transform.GetChild(0);//mainMenuPanel
-        child0.gameObject.SetActive(false);
-        Transform child = UI.transform.GetChild(2);//shopPanel
-        child.gameObject.SetActive(true);
+        Transform mainMenuPanel = UI.transform.GetChild(0);
+        mainMenuPanel.gameObject.SetActive(false);
+        Transform shopPanel = UI.transform.GetChild(2);
+        shopPanel.gameObject.SetActive(true);
 
         gameController.updateShopButtons();
 
@@ -104,10 +104,10 @@ public class Buttons : MonoBehaviour
     {
         gameController.updateShopButtons();
         var UI = GameObject.FindGameObjectWithTag("UI");
-        Transform child2 = UI.transform.GetChild(2);//        shopPanel
-        child2.gameObject.SetActive(false);
-        Transform child = UI.transform.GetChild(0);//                mainMenuPanel
-        child.gameObject.SetActive(true);
+        Transform shopPanel = UI.transform.GetChild(2);
+        shopPanel.gameObject.SetActive(false);
+        Transform mainMenuPanel = UI.transform.GetChild(0);
+        mainMenuPanel.gameObject.SetActive(true);
     }
 
     public void itemButton1()
@@ -143,11 +143,11 @@ public class Buttons : MonoBehaviour
 
         if (EventSystem.current.currentSelectedGameObject.name == name)
         {
-            Transform child = EventSystem.current.currentSelectedGameObject.transform.GetChild(0);//not paid
-            Transform child1 = EventSystem.current.currentSelectedGameObject.transform.GetChild(1);//paid
-            Transform child2 = EventSystem.current.currentSelectedGameObject.transform.GetChild(2);//selected
+            Transform notPaid = EventSystem.current.currentSelectedGameObject.transform.GetChild(0);
+            Transform paid = EventSystem.current.currentSelectedGameObject.transform.GetChild(1);
+            Transform selected = EventSystem.current.currentSelectedGameObject.transform.GetChild(2);
 
-            if (child.gameObject.activeInHierarchy)
+            if (notPaid.gameObject.activeInHierarchy)
             {
                 if (gameController.coins >= 50)
                 {
@@ -165,8 +165,8 @@ public class Buttons : MonoBehaviour
 
                     gameController.saveOpenedSong(name);
 
-                    child.gameObject.SetActive(false);
-                    child1.gameObject.SetActive(true);
+                    notPaid.gameObject.SetActive(false);
+                    paid.gameObject.SetActive(true);
 
                     if (gameController.openedSongs.Count <= 2)
                     {
@@ -178,19 +178,19 @@ public class Buttons : MonoBehaviour
                     }
                 }
             }
-            else if (child1.gameObject.activeInHierarchy)
+            else if (paid.gameObject.activeInHierarchy)
             {
                 SPlayerPrefs.SetString("song", name);
                 gameController.song = SPlayerPrefs.GetString("song");
 
                 gameController.saveOpenedSong(name);
 
-                child1.gameObject.SetActive(false);
-                child2.gameObject.SetActive(true);
+                paid.gameObject.SetActive(false);
+                selected.gameObject.SetActive(true);
                 closeShop();
                 gameController.playEnterMusic();
             }
-            else if (child2.gameObject.activeInHierarchy)
+            else if (selected.gameObject.activeInHierarchy)
             {
                 closeShop();
                 gameController.playEnterMusic();
