@@ -98,15 +98,15 @@ public class GameController : MonoBehaviour
         {
             AudioSource[] MySources = GameObject.Find("SoundManager").GetComponents<AudioSource>();
             MySources[0].enabled = true;
-                Image image1 = GameObject.Find("Sound_button").GetComponent<Image>();
-                image1.sprite = SoundOn;
+                Image image = GameObject.Find("Sound_button").GetComponent<Image>();
+                image.sprite = SoundOn;
         }
         else
         {
             AudioSource[] MySources = GameObject.Find("SoundManager").GetComponents<AudioSource>();
             MySources[0].enabled = false;
-                Image image1 = GameObject.Find("Sound_button").GetComponent<Image>();
-                image1.sprite = SoundOff;
+                Image image = GameObject.Find("Sound_button").GetComponent<Image>();
+                image.sprite = SoundOff;
         }
 
         if (SPlayerPrefs.GetString("song") == string.Empty)
@@ -616,10 +616,10 @@ public class GameController : MonoBehaviour
 
     public IEnumerator ChangeCameraPos() {
         float elapsedTime = 0;
-        Vector3 temp = Camera.main.gameObject.transform.position;
-        temp.y += deltaCurrentYpos + 0.001f;
+        Vector3 targetPos = Camera.main.gameObject.transform.position;
+        targetPos.y += deltaCurrentYpos + 0.001f;
         while (elapsedTime < 1) {
-            Vector3 newCameraPos = Vector3.Lerp(Camera.main.gameObject.transform.position, temp, (elapsedTime / 0.2f));
+            Vector3 newCameraPos = Vector3.Lerp(Camera.main.gameObject.transform.position, targetPos, (elapsedTime / 0.2f));
             Camera.main.gameObject.transform.position = newCameraPos;
             elapsedTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
@@ -699,8 +699,8 @@ public class GameController : MonoBehaviour
 
     public void MakeAllKinematic()
     {
-        GameObject[] temp = GameObject.FindGameObjectsWithTag("PreviousBlock");
-        foreach (GameObject nBlock in temp)
+        GameObject[] previousBlocks = GameObject.FindGameObjectsWithTag("PreviousBlock");
+        foreach (GameObject nBlock in previousBlocks)
         {
             nBlock.GetComponent<Rigidbody>().sleepThreshold = 1;
         }
@@ -708,8 +708,8 @@ public class GameController : MonoBehaviour
 
     public void MakeAllUnKinematic()
     {
-        GameObject[] temp = GameObject.FindGameObjectsWithTag("PreviousBlock");
-        foreach (GameObject nBlock in temp)
+        GameObject[] previousBlocks = GameObject.FindGameObjectsWithTag("PreviousBlock");
+        foreach (GameObject nBlock in previousBlocks)
         {
             nBlock.GetComponent<Rigidbody>().isKinematic = false;
         }
