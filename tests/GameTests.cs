@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of the game, played through Scene1 and the host's commands, with the saved data in a fresh folder.
+// The game played through Scene1 and the host's commands, with the saved data in a fresh folder.
 public class GameTests
 {
     public GameTests()
