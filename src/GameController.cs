@@ -279,10 +279,10 @@ public class GameController : MonoBehaviour
     {
         if (song == "mRandom" && openedSongs.Count > 2)
         {
-            List<string> openedSOngsList = new List<string>(openedSongs);
-            openedSOngsList.Remove("mRandom");
-            openedSOngsList.Remove("mOriginal");
-            string randomMusicKey = openedSOngsList[UnityEngine.Random.Range(0, openedSOngsList.Count)];
+            List<string> openedSongsList = new List<string>(openedSongs);
+            openedSongsList.Remove("mRandom");
+            openedSongsList.Remove("mOriginal");
+            string randomMusicKey = openedSongsList[UnityEngine.Random.Range(0, openedSongsList.Count)];
             foreach (AudioClip melody in Sounds.instance.Melodies)
             {
                 if (melody.name == randomMusicKey) {
